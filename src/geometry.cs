@@ -7,8 +7,8 @@ public class geometry : MonoBehaviour {
 	
 	}
 	
-	// Update is called once per frame
-	void Update () {
+	// FixedUpdate is called once per physics step, so the torque does not follow the frame rate
+	void FixedUpdate () {
         if (Input.GetKey(KeyCode.Space))
         {
             // While Space is held, this spins the body about its own up axis; it needs a

@@ -244,6 +244,12 @@ public class JobTests
     {
         Play("hold Space", "frames 10");
         Assert.InRange(Find("Cube").eulerAngles.y, 0.01f, 180);
+        // Extra rendered frames between physics steps add no torque.
+        float steady = Find("Cube").eulerAngles.y;
+        Host.Start();
+        Play("hold Space");
+        for (int i = 0; i < 10; i++) { Engine.Frame(physics: false); Engine.Frame(); }
+        Assert.Equal(steady, Find("Cube").eulerAngles.y, 3);
     }
 
     [Fact]

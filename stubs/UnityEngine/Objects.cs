@@ -216,7 +216,8 @@ namespace UnityEngine
             Levels[level]();
         }
 
-        public static void Frame()
+        // A frame with no physics step is one rendered faster than the physics rate.
+        public static void Frame(bool physics = true)
         {
             foreach (var c in Live())
                 if (!c.started && c.gameObject.activeSelf)
@@ -224,7 +225,7 @@ namespace UnityEngine
                     c.started = true;
                     c.Send("Start");
                 }
-            foreach (var message in new[] { "FixedUpdate", "PhysicsStep", "Update", "LateUpdate" })
+            foreach (var message in new[] { "FixedUpdate", "PhysicsStep", "Update", "LateUpdate" }.Skip(physics ? 0 : 2))
                 foreach (var c in Live()) c.Send(message);
             GUI.screen.Clear();
             foreach (var c in Live()) c.Send("OnGUI");
