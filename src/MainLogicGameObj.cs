@@ -40,7 +40,7 @@ public class MainLogicGameObj : MonoBehaviour{
 		// no touches.
 		Input.gyro.enabled = false;
 		_gameStat=GameStats.starting;
-		Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		FollowCam=GameObject.Find("Main Camera");
 		FixedCam=GameObject.Find("Fixed Camera");
 		CinemaCam=GameObject.Find("Cinema Camera");
