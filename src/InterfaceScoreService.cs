@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class InterfaceScoreService : MonoBehaviour {
 	
@@ -20,8 +19,6 @@ public class InterfaceScoreService : MonoBehaviour {
 	private string msgWpEvents="none";
 	private WayPointEvents WaypointEvent;
 	
-	private static Dictionary<string,int> hr;
-
     public void Awake()
     {
         instance = this;
