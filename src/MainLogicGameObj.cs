@@ -132,23 +132,23 @@ public class MainLogicGameObj : MonoBehaviour{
 				
 			if(Input.touchCount>0 && _gameStat==GameStats.going && !Input.gyro.enabled)
 			{
-			foreach(Touch _ttc in Input.touches)
+			foreach(Touch _touch in Input.touches)
 			{
 			// These rects must match the textures drawn in OnGUI.
-			Rect _trhl=new Rect(scrwidth*0.8f,scrheight*0.5f,scrwidth*0.2f,scrheight*0.2f);
-			Rect _trhr=new Rect(scrwidth*0.8f,scrheight*0.75f,scrwidth*0.2f,scrheight*0.2f);
-			Rect _trhrot=new Rect(scrwidth*0.27f,scrheight*0.75f,scrwidth*0.15f,scrheight*0.2f);
-			Rect _trhlot=new Rect(scrwidth*0.07f,scrheight*0.75f,scrwidth*0.15f,scrheight*0.2f);
+			Rect _fwdRect=new Rect(scrwidth*0.8f,scrheight*0.5f,scrwidth*0.2f,scrheight*0.2f);
+			Rect _backRect=new Rect(scrwidth*0.8f,scrheight*0.75f,scrwidth*0.2f,scrheight*0.2f);
+			Rect _rightRect=new Rect(scrwidth*0.27f,scrheight*0.75f,scrwidth*0.15f,scrheight*0.2f);
+			Rect _leftRect=new Rect(scrwidth*0.07f,scrheight*0.75f,scrwidth*0.15f,scrheight*0.2f);
 			// Touch y counts from the bottom and GUI rects from the top, so y is flipped.
-			Vector2 _tpos=new Vector2(_ttc.position.x,scrheight-_ttc.position.y);
+			Vector2 _tpos=new Vector2(_touch.position.x,scrheight-_touch.position.y);
 			
-			if (_trhl.Contains(_tpos)) CarScript.instance.accelerate(Vector3.forward);
-			if (_trhr.Contains(_tpos)) CarScript.instance.accelerate(Vector3.back);
+			if (_fwdRect.Contains(_tpos)) CarScript.instance.accelerate(Vector3.forward);
+			if (_backRect.Contains(_tpos)) CarScript.instance.accelerate(Vector3.back);
 			
 			
-			if (_trhrot.Contains(_tpos)) {CarScript.instance.WheelTurnFlag=true;
+			if (_rightRect.Contains(_tpos)) {CarScript.instance.WheelTurnFlag=true;
 				CarScript.instance.WheelSteerToAngle(CarScript.instance.MaxSteerAngle);}
-			if (_trhlot.Contains(_tpos)) {CarScript.instance.WheelTurnFlag=true;
+			if (_leftRect.Contains(_tpos)) {CarScript.instance.WheelTurnFlag=true;
 				CarScript.instance.WheelSteerToAngle((-1f)*CarScript.instance.MaxSteerAngle);}
 			}
 			}
