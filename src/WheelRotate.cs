@@ -22,13 +22,13 @@ public class WheelRotate : MonoBehaviour {
 		Vector3 _forwardVector = Car.GetComponent<CarScript>().ReturnForwardSpeedVector();
 		
 		// Spin per step is speed × dt × AngleMax × WheelSideK, e.g. 10 × 0.02 × 360 = 72 degrees.
-		float _turnak=_forwardVector.magnitude * Time.deltaTime * AngleMax * WheelSideK;
+		float _turnAngle=_forwardVector.magnitude * Time.deltaTime * AngleMax * WheelSideK;
 		
 		Vector3 _sideVector=_forwardVector.normalized-_RotatedVector.normalized;
 		
 		// Spins backwards when reversing, using the same test as CarScript.
-		_turnak*=(_sideVector.magnitude>1?-1:1);
+		_turnAngle*=(_sideVector.magnitude>1?-1:1);
 		
-		transform.localRotation=transform.localRotation *  Quaternion.Euler(0,0,_turnak);
+		transform.localRotation=transform.localRotation *  Quaternion.Euler(0,0,_turnAngle);
 	}
 }
